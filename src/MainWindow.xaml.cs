@@ -484,6 +484,7 @@ namespace fenreFen
         private void btnReadSetting_Click(object sender, RoutedEventArgs e)
         {
             this.cbAllSettingData.Items.Clear();
+            this.isSetQR = false;
             byte[] str = new byte[2];
             Int16 result;
             result = srd_eeprom(icdev, 0, 2, str);
@@ -513,6 +514,10 @@ namespace fenreFen
             {
                 // Each record is 16 bytes, which is 32 hex characters in the combo box.
                 this.cbAllSettingData.Items.Add(temp.Substring(j * 32, 32));
+                if (str[j * 16 + 9] == 0x40)
+                {
+                    this.isSetQR = true;
+                }
             }
             if (this.cbAllSettingData.Items.Count > 0)
             {
@@ -888,6 +893,8 @@ namespace fenreFen
             this.rbHexadecimal00SixThree.IsChecked = false;
             this.rbHexadecimalFourteenSeven.IsChecked = false;
             this.rbHexadecimalSixteenSeven.IsChecked = false;
+            this.rb4H5D4H5D.IsChecked = false;
+            this.rb2H3D4H5D.IsChecked = false;
         }
 
         private void ClearTiSector()
@@ -1090,7 +1097,7 @@ namespace fenreFen
                 txtCpuPin.IsEnabled = false;
                 rbtnData.IsEnabled = false;
                 this.cbxWithoutPsam.IsChecked = false;
-                this.cbxWithoutPsam.IsChecked = false;
+                this.cbxWithPsam.IsChecked = false;
                 this.txtCpuPin.Text = "";
 
             }
@@ -1183,9 +1190,9 @@ namespace fenreFen
             bool bError = false;
 
             // UID family codes: 0x10 Mifare, 0x14 identity card, 0x15/0x16 CPU without/with PSAM,
-            // 0x17 ISO15693. The 0x14 branch further down is never reached, because this branch
-            // takes 0x14 first.
-            if (btSettingData[9] == 0x10 || btSettingData[9] == 0x15 || btSettingData[9] == 0x16 || btSettingData[9] == 0x17 || btSettingData[9] == 0x14)
+            // 0x17 ISO15693, 0x1B SRI512. The 0x14 branch further down is never reached, because
+            // this branch takes 0x14 first.
+            if (btSettingData[9] == 0x10 || btSettingData[9] == 0x15 || btSettingData[9] == 0x16 || btSettingData[9] == 0x17 || btSettingData[9] == 0x14 || btSettingData[9] == 0x1B)
             {
                 this.tiUid.IsSelected = true;
                 if (btSettingData[9] == 0x10)
@@ -1205,7 +1212,7 @@ namespace fenreFen
                     }
                     else if (btSettingData[2] == 0x01)
                     {
-                        this.rbtnIdentityCard.IsChecked = true;
+                        this.rbtnData.IsChecked = true;
                     }
                     else
                     {
@@ -1223,7 +1230,7 @@ namespace fenreFen
                     }
                     else if (btSettingData[2] == 0x01)
                     {
-                        this.rbtnIdentityCard.IsChecked = true;
+                        this.rbtnData.IsChecked = true;
                     }
                     else
                     {
@@ -1234,10 +1241,17 @@ namespace fenreFen
                 {
                     this.rbtnISO15693.IsChecked = true;
                     this.rbtnUID.IsChecked = true;
+                    this.txtISO15693Offset.Text = (btSettingData[2] & 0x07).ToString();
+                    this.txtISO15693Len.Text = (btSettingData[2] >> 4).ToString();
                 }
                 else if (btSettingData[9] == 0x14)
                 {
                     this.rbtnIdentityCard.IsChecked = true;
+                    this.rbtnUID.IsChecked = true;
+                }
+                else if (btSettingData[9] == 0x1B)
+                {
+                    this.rbtnSRI512Card.IsChecked = true;
                     this.rbtnUID.IsChecked = true;
                 }
                 byte typeInt = btSettingData[4];
@@ -1269,6 +1283,12 @@ namespace fenreFen
                     case 0x04:
                         this.rbDecimalSeventeen.IsChecked = true;
                         break;
+                    case 0x06:
+                        this.rb4H5D4H5D.IsChecked = true;
+                        break;
+                    case 0x07:
+                        this.rb2H3D4H5D.IsChecked = true;
+                        break;
                     case 0x10:
                         this.rbHexadecimalEightFour.IsChecked = true;
                         break;
@@ -1293,6 +1313,7 @@ namespace fenreFen
             {
                 this.tiSector.IsSelected = true;
                 txtSector.Text = btSettingData[2].ToString();
+                this.rbtnS50.IsChecked = true;
                 txtBlock.Text = btSettingData[3].ToString();
                 this.rbOutAsc.IsChecked = true;
                 // Top two bits of [8] give the output mode: 0 block from offset 0, 1 input length
@@ -1333,6 +1354,7 @@ namespace fenreFen
             {
                 this.tiSector.IsSelected = true;
                 txtSector.Text = btSettingData[2].ToString();
+                this.rbtnS50.IsChecked = true;
                 txtBlock.Text = btSettingData[3].ToString();
                 this.rbOutHex.IsChecked = true;
                 int outControl = btSettingData[8] >> 6;
@@ -1386,13 +1408,12 @@ namespace fenreFen
                 }
                 this.txtUhfOffset.Text = btSettingData[3].ToString();
                 this.txtUhfLen.Text = btSettingData[8].ToString();
-                // Only 0x00 and 0x20 are accepted here. An ASCII code of 0x01 or 0x21 counts as an
-                // error.
-                if (btSettingData[4] == 0x00)
+                // [4] is 0x00 hex or 0x01 ASCII, with 0x20 added when reversed.
+                if (btSettingData[4] == 0x00 || btSettingData[4] == 0x01)
                 {
                     this.rbNormalCode.IsChecked = true;
                 }
-                else if (btSettingData[4] == 0x20)
+                else if (btSettingData[4] == 0x20 || btSettingData[4] == 0x21)
                 {
                     this.rbFanMa.IsChecked = true;
                 }
@@ -1400,8 +1421,16 @@ namespace fenreFen
                 {
                     bError = true;
                 }
-                // Shows six bytes, but the box takes 8 characters and only [10..13] are written.
-                txtUhfAccPwd.Text = BinToHexString(btSettingData, 10, 6);
+                if ((btSettingData[4] & 0x01) == 0x01)
+                {
+                    this.rbUhfASC.IsChecked = true;
+                }
+                else
+                {
+                    this.rbUhfHex.IsChecked = true;
+                }
+                // The access password is the four bytes [10..13], 8 hex digits.
+                txtUhfAccPwd.Text = BinToHexString(btSettingData, 10, 4);
             }
             else if (btSettingData[9] == 0x19)
             {
@@ -1528,9 +1557,12 @@ namespace fenreFen
                 {
                     bError = true;
                 }
+                // The separator is one ASCII byte, shown as the prefix and suffix are.
+                this.tbxSeparator.Text = Encoding.ASCII.GetString(btSettingData, 8, 1);
             }
             else if (btSettingData[9] == 0x40)
             {
+                this.tiQR.IsSelected = true;
                 // QR mode is read live from the reader, not from the record. It needs a connected
                 // handle.
                 if (dv_read_config(icdev, 0x00, setQRData) == 0)
