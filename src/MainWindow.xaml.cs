@@ -338,10 +338,9 @@ namespace fenreFen
             gridID.ColumnDefinitions[4].Width = new GridLength(8, GridUnitType.Star);
 
             //清除原来资源
-            ResourceDictionary oldResource = Application.Current.Resources;
             // Strings come from the merged dictionary added next. FindResource calls after this
             // point see the new language.
-            Application.Current.Resources.MergedDictionaries.Remove(oldResource);
+            Application.Current.Resources.MergedDictionaries.Clear();
             //添加新资源
             Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary()
             {
@@ -376,9 +375,8 @@ namespace fenreFen
             gridID.ColumnDefinitions[4].Width = new GridLength(3, GridUnitType.Star);
 
             //清除原来资源
-            ResourceDictionary oldResource = Application.Current.Resources;
             // Same resource swap as in rbChinese_Checked, using the English dictionary.
-            Application.Current.Resources.MergedDictionaries.Remove(oldResource);
+            Application.Current.Resources.MergedDictionaries.Clear();
             //添加新资源
             Application.Current.Resources.MergedDictionaries.Add(new ResourceDictionary()
             {
@@ -405,7 +403,8 @@ namespace fenreFen
 
                 byte[] DeviceVersion = new byte[32];//获取设备版本
 
-                if (srd_ver(icdev, 0, DeviceVersion) == 0)
+                Int16 result = srd_ver(icdev, 0, DeviceVersion);
+                if (result == 0)
                 {
                     // The version buffer is zero-padded, so the NULs are removed before display.
                     tbResult.Text = (Encoding.ASCII.GetString(DeviceVersion).Replace("\0", ""));
@@ -441,8 +440,7 @@ namespace fenreFen
                 }
                 else
                 {
-                    // icdev is cast to a short here to serve as the error code.
-                    tbResult.Text = GetErrMsg(lag, (Int16)icdev);
+                    tbResult.Text = GetErrMsg(lag, result);
                 }
             }
             else
@@ -1181,8 +1179,8 @@ namespace fenreFen
         /// <returns>0表示成功，-1表示设置数据有误</returns>
         private int ParseSettingData(byte[] btSettingData)
         {
-            // Rejects a record only when both header bytes differ from E8 02.
-            if (btSettingData[0] != 0xE8 && btSettingData[1] != 0x02)
+            // Rejects a record unless its header bytes are E8 02.
+            if (btSettingData[0] != 0xE8 || btSettingData[1] != 0x02)
             {
                 MessageBox.Show(Application.Current.FindResource("InvalidConfiguration").ToString());
                 return -1;
@@ -2182,8 +2180,8 @@ namespace fenreFen
             this.gridStartAddr.Visibility = Visibility.Hidden;
 
             // S50 puts the sector number back into [2], replacing any start-page bits Ultralight
-            // or NTAG left there. txtSector must hold a number.
-            btConfiguration[2] = byte.Parse(txtSector.Text);
+            // or NTAG left there. An empty sector box gives 0, as in txtSector_TextChanged.
+            btConfiguration[2] = txtSector.Text.Length > 0 ? byte.Parse(txtSector.Text) : (byte)0x00;
 
             if (!isSelect)
             {
@@ -2660,8 +2658,11 @@ namespace fenreFen
                 // An empty or non-numeric page throws and the message is shown.
                 byte startAddr = byte.Parse(txtStartAddr.Text);
                 // MaxLength 3 allows up to 999. Values above 127 fail byte.Parse or run into bit
-                // 7.
-                btConfiguration[2] = (byte)(0x80 | startAddr);
+                // 7. The page goes into [2] only while the start-page box is ticked.
+                if (cbxStartAddr.IsChecked == true)
+                {
+                    btConfiguration[2] = (byte)(0x80 | startAddr);
+                }
                 this.tbSettingData.Text = BinToHexString(btConfiguration, 0, 16);
             }
             catch (Exception ex)
