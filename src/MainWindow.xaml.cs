@@ -66,7 +66,7 @@ namespace fenreFen
         /// <summary>
         /// Language index passed to getErrMsg: 0 Chinese, 1 English.
         /// </summary>
-        private short lag;                                  // 调用不同语种对应的动态库返回值
+        private short language;                             // 调用不同语种对应的动态库返回值
         /// <summary>
         /// True while the list holds a record with card type 0x40. It tells btnWriteSetting_Click
         /// to also send setQRData through dv_write_config.
@@ -210,7 +210,7 @@ namespace fenreFen
                 return null;
             }
             int i = 0;
-            Byte[] pbDest1 = new Byte[Data.Length / 2];
+            Byte[] pbDest = new Byte[Data.Length / 2];
 
             while (Data.Length > 0)
             {
@@ -218,18 +218,18 @@ namespace fenreFen
                 {
                     // The try only checks that the pair parses. On failure the whole result is
                     // null, never a partly filled array.
-                    pbDest1[i] = Convert.ToByte(Data.Substring(0, 2), 16);
+                    pbDest[i] = Convert.ToByte(Data.Substring(0, 2), 16);
                 }
                 catch (Exception)
                 {
                     return null;
                 }
-                pbDest1[i] = Convert.ToByte(Data.Substring(0, 2), 16);//将截取的2位字符串转16进制，然后转为byte类型的
+                pbDest[i] = Convert.ToByte(Data.Substring(0, 2), 16);//将截取的2位字符串转16进制，然后转为byte类型的
                 // The string is consumed from the front, so the loop runs Length/2 times.
                 Data = Data.Substring(2, Data.Length - 2);//截取后的字符串赋给原来字符串
                 i++;
             }
-            return pbDest1;
+            return pbDest;
         }
 
         /// <summary>
@@ -351,7 +351,7 @@ namespace fenreFen
             this.tbUhfTip.Text = Application.Current.FindResource("UhfTip").ToString().Replace('|', '\r');
             this.rb2H3D4H5D.ToolTip = Application.Current.FindResource("F3Bytes2Groups10InDecimalToolTip").ToString().Replace('|', '\r');
             // Passed to GetErrMsg so native error texts match the UI language.
-            this.lag = 0;
+            this.language = 0;
         }
 
         /// <summary>
@@ -386,7 +386,7 @@ namespace fenreFen
             this.tbUhfTip.Text = Application.Current.FindResource("UhfTip").ToString().Replace('|', '\r');
             this.rb2H3D4H5D.ToolTip = Application.Current.FindResource("F3Bytes2Groups10InDecimalToolTip").ToString().Replace('|', '\r');
             // English error texts from getErrMsg.
-            this.lag = 1;
+            this.language = 1;
         }
 
         /// <summary>
@@ -440,12 +440,12 @@ namespace fenreFen
                 }
                 else
                 {
-                    tbResult.Text = GetErrMsg(lag, result);
+                    tbResult.Text = GetErrMsg(language, result);
                 }
             }
             else
             {
-                tbResult.Text = GetErrMsg(lag, (Int16)icdev);
+                tbResult.Text = GetErrMsg(language, (Int16)icdev);
             }
         }
 
@@ -471,7 +471,7 @@ namespace fenreFen
             }
             else
             {
-                this.tbResult.Text = GetErrMsg(lag, result);
+                this.tbResult.Text = GetErrMsg(language, result);
             }
         }
 
@@ -483,9 +483,9 @@ namespace fenreFen
         {
             this.cbAllSettingData.Items.Clear();
             this.isSetQR = false;
-            byte[] str = new byte[2];
+            byte[] buffer = new byte[2];
             Int16 result;
-            result = srd_eeprom(icdev, 0, 2, str);
+            result = srd_eeprom(icdev, 0, 2, buffer);
             if (result != 0)
             {
                 tbResult.Text = Application.Current.FindResource("FailedConfiguration").ToString();
@@ -493,26 +493,26 @@ namespace fenreFen
             }
             // Without the 0xAA marker the EEPROM holds no list in this format, so nothing is
             // loaded.
-            if (str[0] != 0xAA)
+            if (buffer[0] != 0xAA)
             {
                 tbResult.Text = Application.Current.FindResource("ConfigurationError").ToString();
                 return;
             }
-            int len = str[1];
+            int len = buffer[1];
             // With a count of 3, this reads 48 bytes from offset 2.
-            str = new byte[len * 16];
-            result = srd_eeprom(icdev, 2, (short)(len * 16), str);
+            buffer = new byte[len * 16];
+            result = srd_eeprom(icdev, 2, (short)(len * 16), buffer);
             if (result != 0)
             {
                 tbResult.Text = Application.Current.FindResource("FailedConfiguration").ToString();
                 return;
             }
-            string temp = BinToHexString(str, 0, len * 16);
+            string temp = BinToHexString(buffer, 0, len * 16);
             for (int j = 0; j < len; j++)
             {
                 // Each record is 16 bytes, which is 32 hex characters in the combo box.
                 this.cbAllSettingData.Items.Add(temp.Substring(j * 32, 32));
-                if (str[j * 16 + 9] == 0x40)
+                if (buffer[j * 16 + 9] == 0x40)
                 {
                     this.isSetQR = true;
                 }
@@ -718,7 +718,7 @@ namespace fenreFen
         /// <summary>
         /// The prefix is one ASCII byte. An empty box stores 0x00.
         /// </summary>
-        private void tbBefore_TextChanged(object sender, TextChangedEventArgs e)
+        private void txtBefore_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (isSelect)
             {
@@ -737,7 +737,7 @@ namespace fenreFen
             this.tbSettingData.Text = BinToHexString(btConfiguration, 0, 16);
         }
 
-        private void tbAfter_TextChanged(object sender, TextChangedEventArgs e)
+        private void txtAfter_TextChanged(object sender, TextChangedEventArgs e)
         {
             if (isSelect)
             {
@@ -1980,7 +1980,7 @@ namespace fenreFen
         /// <summary>
         /// HEX output enables only the hex length options and defaults to input length.
         /// </summary>
-        private void tbOutHex_Checked(object sender, RoutedEventArgs e)
+        private void rbOutHex_Checked(object sender, RoutedEventArgs e)
         {
             rbAscBlockLen.IsEnabled = false;
             rbAscInputLen.IsEnabled = false;
@@ -2292,7 +2292,7 @@ namespace fenreFen
                 }
                 else
                 {
-                    MessageBox.Show(GetErrMsg(lag, result));
+                    MessageBox.Show(GetErrMsg(language, result));
                 }
             }
             catch (Exception ex)
@@ -2583,7 +2583,7 @@ namespace fenreFen
             Int16 result = set_baud(icdev, baud);
             if (result != 0)
             {
-                this.tbResult.Text = GetErrMsg(lag, result);
+                this.tbResult.Text = GetErrMsg(language, result);
             }
             else
             {
