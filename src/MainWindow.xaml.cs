@@ -26,7 +26,7 @@ namespace fenreFen
         /// Device handle from hc_init. It stays 0 until a connect succeeds, and every native call
         /// after that gets this handle.
         /// </summary>
-        private IntPtr icdev = (IntPtr)0;
+        private IntPtr icdev = IntPtr.Zero;
         /// <summary>
         /// 100 selects USB in hc_init. Values 0 to 15 select serial ports one to sixteen (see
         /// CombxPort_SelectionChanged).
@@ -395,7 +395,7 @@ namespace fenreFen
         /// </summary>
         private void btnConnectDevice_Click(object sender, RoutedEventArgs e)
         {
-            icdev = hc_init((Int16)port, baud);
+            icdev = hc_init(port, baud);
             // A positive handle means the connect succeeded. Otherwise the handle value is itself
             // the error code given to GetErrMsg.
             if (((int)icdev) > 0)
@@ -407,7 +407,7 @@ namespace fenreFen
                 if (result == 0)
                 {
                     // The version buffer is zero-padded, so the NULs are removed before display.
-                    tbResult.Text = (Encoding.ASCII.GetString(DeviceVersion).Replace("\0", ""));
+                    tbResult.Text = Encoding.ASCII.GetString(DeviceVersion).Replace("\0", "");
                     // 0x1E is 30 beep units. dv_beep's doc gives the unit as 100 ms.
                     dv_beep(icdev, 0x1E);
                     // rw = 0 only reads the mode into ap; the last argument is ignored for a read.
@@ -562,7 +562,7 @@ namespace fenreFen
                 // after the EEPROM write succeeds, with a 500 ms pause before the command.
                 if (this.tiUhfTag.IsSelected && this.cbPp.IsChecked == true)
                 {
-                    System.Threading.Thread.Sleep(500);
+                    Thread.Sleep(500);
                     // The combo text is parsed as dBm and scaled to 0.01 dBm units: "25dBm" gives
                     // 2500.
                     UInt16 value = (UInt16)(double.Parse(((ComboBoxItem)this.cbPaPower.SelectedItem).Content.ToString().Replace("dBm", "")) * 100d);
@@ -834,7 +834,7 @@ namespace fenreFen
                 txtUhfLen.Text = "8";
                 // The UHF access password is 8 hex digits. TxtUhfAccPwd_TextChanged copies it into
                 // [10..13].
-                txtUhfAccPwd.Text = "00" + "00" + "00" + "00";
+                txtUhfAccPwd.Text = "00000000";
                 // 24 = 0x18, the UHF card type code.
                 btConfiguration[9] = 24;
                 if (this.rbNormalCode.IsChecked == true)
@@ -1866,7 +1866,7 @@ namespace fenreFen
         {
             (sender as Button).Width = 140;
             (sender as Button).Height = 26;
-            (sender as Button).FontSize = 11; ;
+            (sender as Button).FontSize = 11;
         }
 
         private void Btn_PreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
@@ -2681,7 +2681,7 @@ namespace fenreFen
             if (!string.IsNullOrEmpty(offset))
             {
                 // The UHF start offset goes into [3].
-                btConfiguration[3] = byte.Parse(offset); ;
+                btConfiguration[3] = byte.Parse(offset);
                 this.tbSettingData.Text = BinToHexString(btConfiguration, 0, 16);
             }
 
@@ -2699,7 +2699,7 @@ namespace fenreFen
             {
 
                 // The UHF length goes into [8].
-                btConfiguration[8] = byte.Parse(len); ;
+                btConfiguration[8] = byte.Parse(len);
                 this.tbSettingData.Text = BinToHexString(btConfiguration, 0, 16);
             }
         }
